@@ -1,0 +1,9 @@
+using UnityEngine;
+
+[CreateAssetMenu()]
+public class PowerUpData : ScriptableObject
+{
+    public Sprite sprite;
+    public PowerUpType type;
+    public float prob;
+}

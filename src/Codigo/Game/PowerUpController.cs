@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public enum PowerUpType {
+    Life,
+    Ammo,
+    Coins
+}
