@@ -21,7 +21,7 @@ public class PowerUpManager : MonoBehaviour
             {
                 switch(type)
                 {
-                    case PowerUpType.Health:DropPowerUp(()=>{if(powerup_actions[type]!=null)powerup_actions[type]();},data,position);break;
+                    case PowerUpType.Life:DropPowerUp(()=>{if(powerup_actions[type]!=null)powerup_actions[type]();},data,position);break;
                     case PowerUpType.Ammo:break;
                 }
                 break;
@@ -43,7 +43,7 @@ public class PowerUpManager : MonoBehaviour
             {
                 switch(data.type)
                 {
-                    case PowerUpType.Health:DropPowerUp(()=>{if(powerup_actions[data.type]!=null)powerup_actions[data.type]();},data,position);break;
+                    case PowerUpType.Life:DropPowerUp(()=>{if(powerup_actions[data.type]!=null)powerup_actions[data.type]();},data,position);break;
                     case PowerUpType.Ammo:DropPowerUp(() => { if (powerup_actions[data.type] != null) powerup_actions[data.type](); }, data, position); break;
                     case PowerUpType.Coins:DropPowerUp(()=>{if(powerup_actions[data.type]!=null)powerup_actions[data.type]();},data,position);break;
                 }

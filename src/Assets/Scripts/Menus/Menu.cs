@@ -3,6 +3,8 @@ using UnityEngine.SceneManagement;
 
 public class Menu : MonoBehaviour
 {
+    public GameObject optionsMenu;
+
     public void Play()
     {
         SceneManager.LoadScene(SceneManager.GetActiveScene().buildIndex + 1);
@@ -10,7 +12,7 @@ public class Menu : MonoBehaviour
 
     public void Options()
     {
-
+        optionsMenu.SetActive(true);
     }
 
     public void Quit()

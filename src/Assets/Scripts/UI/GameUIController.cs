@@ -43,7 +43,7 @@ public class GameUIController : MonoBehaviour
     {
         if(ammo>999)
         {
-            var temp=ammo/1000f;
+            var temp=ammo/1000;
             var str =temp.ToString();
             str=str.Substring(0,Mathf.Min(str.Length,2)-0);
             str+="K";
