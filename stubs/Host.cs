@@ -47,6 +47,8 @@ namespace UnityEngine
             Time.timeScale = 1;
             Time.time = Time.realtime = Time.frameCount = 0;
             Input.held.Clear();
+            Array.Clear(Input.mouseHeld);
+            Input.mousePosition = default;
             EventSystem.current.pointerOverUI = false;
             Load(0);
         }

@@ -210,13 +210,13 @@ namespace UnityEngine
 
         public void StopCoroutine(IEnumerator routine) => Host.routines.RemoveAll(r => r.steps == routine);
 
-        public void StopAllCoroutines() => Host.routines.RemoveAll(r => r.owner == this);
+        public void StopAllCoroutines() => Host.routines.RemoveAll(r => ReferenceEquals(r.owner, this));
 
         public void InvokeRepeating(string methodName, float time, float repeatRate) =>
             Host.invokes.Add(new Host.Invocation { owner = this, method = methodName, at = Time.time + time, rate = repeatRate });
 
-        public void CancelInvoke() => Host.invokes.RemoveAll(i => i.owner == this);
+        public void CancelInvoke() => Host.invokes.RemoveAll(i => ReferenceEquals(i.owner, this));
 
-        public void CancelInvoke(string methodName) => Host.invokes.RemoveAll(i => i.owner == this && i.method == methodName);
+        public void CancelInvoke(string methodName) => Host.invokes.RemoveAll(i => ReferenceEquals(i.owner, this) && i.method == methodName);
     }
 }

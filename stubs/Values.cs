@@ -11,6 +11,8 @@ namespace UnityEngine
         public static Vector2 one => new(1, 1);
         public Vector2 normalized => Distance(this, zero) > 1e-5f ? this / Distance(this, zero) : zero;
 
+        public override string ToString() => FormattableString.Invariant($"({x:F2}, {y:F2})");
+
         public static float Distance(Vector2 a, Vector2 b) => MathF.Sqrt((a.x - b.x) * (a.x - b.x) + (a.y - b.y) * (a.y - b.y));
 
         public static Vector2 operator +(Vector2 a, Vector2 b) => new(a.x + b.x, a.y + b.y);

@@ -219,6 +219,7 @@ public class DefenceTests : Playing
         Assert.Equal(0.98f, Fill(bar), 3);
         Do("wait 0.3");
         Assert.Equal(0.96f, Fill(bar), 3);
+        Do("wait 3");
         Assert.Empty(Bars);
         One<TowerHealthController>().TakeDamage(Vector2.zero, 1000);
         Assert.True(One<InGameMenus>().gameoverMenu.activeSelf);
