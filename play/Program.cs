@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -16,6 +17,9 @@ for (string line; !Host.quitting && (line = Console.ReadLine()) != null;)
 
 public static class Commands
 {
+    // An enemy's health is the script's own; the screen shows it only in the bar over a hit enemy.
+    private static readonly FieldInfo health = typeof(EntityHealthController).GetField("health", BindingFlags.Instance | BindingFlags.NonPublic);
+
     private static readonly Dictionary<string, int> words = new()
     {
         ["wait"] = 2, ["key"] = 2, ["hold"] = 3, ["mouse"] = 3, ["click"] = 1, ["press"] = 1, ["release"] = 1, ["rclick"] = 1, ["scroll"] = 2, ["show"] = 1
@@ -148,8 +152,8 @@ public static class Commands
         }
         if (ui.ghostBlock.activeSelf)
             Console.WriteLine($"ghost block {ui.ghostBlock.GetComponent<Image>().sprite.name} at {Screen(ui.ghostBlock.transform)}");
-        Console.WriteLine("enemies: " + string.Join(", ", Host.Live<EnemyController>().Select(e =>
-            $"{e.GetData().name} at {At(e.transform.position)}{(e.GetComponent<SpriteRenderer>().color.r == 0 ? " (slowed, blue)" : "")}")));
+        Console.WriteLine("enemies: " + string.Join("; ", Host.Live<EnemyController>().Select(e =>
+            $"{e.GetData().name} at {At(e.transform.position)}, health {health.GetValue(e.GetComponent<EntityHealthController>())}{(e.GetComponent<SpriteRenderer>().color.r == 0 ? " (slowed, blue)" : "")}")));
         Console.WriteLine("bars shown: " + string.Join(", ", healthUI.transform.GetComponentsInChildren<Transform>().Where(t => t.parent == healthUI.transform)
             .Select(t => FormattableString.Invariant($"{Fill(t.gameObject):0.00} at {Screen(t)}"))));
         var walls = Host.Live<TilemapsController>().First().walls;

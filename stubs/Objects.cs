@@ -61,8 +61,8 @@ namespace UnityEngine
         public bool activeSelf { get; internal set; } = true;
 
         internal bool activeInHierarchy => activeSelf && (transform.parent is null || transform.parent.gameObject.activeInHierarchy);
-        internal bool live => !destroyed && activeInHierarchy && !Root.prefab;
-        internal GameObject Root => transform.parent is null ? this : transform.parent.gameObject.Root;
+        internal bool live => !destroyed && activeInHierarchy && !root.prefab;
+        internal GameObject root => transform.parent is null ? this : transform.parent.gameObject.root;
 
         public GameObject(string name, params Type[] components)
         {
