@@ -51,13 +51,7 @@ namespace UnityEngine
         internal static readonly HashSet<(Collider2D, Collider2D)> touching = new();
         private static readonly HashSet<(int, int)> ignoredLayers = new();
 
-        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
-        {
-            if (ignore)
-                ignoredLayers.Add((Math.Min(layer1, layer2), Math.Max(layer1, layer2)));
-            else
-                ignoredLayers.Remove((Math.Min(layer1, layer2), Math.Max(layer1, layer2)));
-        }
+        public static void IgnoreLayerCollision(int layer1, int layer2) => ignoredLayers.Add((Math.Min(layer1, layer2), Math.Max(layer1, layer2)));
 
         public static RaycastHit2D[] CircleCastAll(Vector2 origin, float radius, Vector2 direction) =>
             Host.Live<Collider2D>().Where(c => Touch(c, origin, radius) != null).Select(c => new RaycastHit2D { collider = c }).ToArray();
