@@ -110,6 +110,16 @@ public class BuildingTests : Playing
         Assert.Contains(Bars, fill => fill < 1);
     }
 
+    // Beside the tower the gun changes target at each kill; with one repeating fire it has taken 400 of the
+    // wave's 450 points after 20 s, where fires that pile up take them all by 19.5 s.
+    [Fact]
+    public void TheMachineGunKeepsOneFireRateWhenItChangesTarget()
+    {
+        ToBuildingPhase();
+        Do("key E", "button Machine gun", "mouse -2.5 2.5", "click", "key Space", "wait 20");
+        Assert.Equal(400, Data.points);
+    }
+
     [Fact]
     public void AMineExplodesWhenDestroyedHurtingTheEnemiesNearIt()
     {

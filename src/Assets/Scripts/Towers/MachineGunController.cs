@@ -63,6 +63,7 @@ public class MachineGunController : MonoBehaviour
         if (closest != null && closest!=focusedEnemy)
         {
             focusedEnemy = closest;
+            CancelInvoke();
             InvokeRepeating("Fire", 0, 0.1f);
         }
 
