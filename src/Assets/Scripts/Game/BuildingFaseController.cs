@@ -80,10 +80,10 @@ public class BuildingFaseController : MonoBehaviour
         {
             if(data.cost <= playerData.money)
             {
-                tilemapController.TryAddMachine(data, new Action(() =>
+                tilemapController.TryAddMachine(data, () =>
                 {
                     playerData.money -= data.cost;
-                }));
+                });
                 gameUIController.UpdateMoney(playerData.money);
             }
         };
@@ -99,10 +99,10 @@ public class BuildingFaseController : MonoBehaviour
         {
             if (data.cost <= playerData.money)
             {
-                tilemapController.TryAddStructure(data, new Action(() =>
+                tilemapController.TryAddStructure(data, () =>
                 {
                     playerData.money -= data.cost;
-                }));
+                });
                 gameUIController.UpdateMoney(playerData.money);
             }
         };

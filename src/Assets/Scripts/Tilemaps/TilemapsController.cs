@@ -31,11 +31,9 @@ public class TilemapsController : MonoBehaviour
 
             foreach(var element in items)
             {
-                var element_new=new Vector3Int(element.x,element.y,element.z);
-
-               if(tilemap.HasTile(element_new)) 
+               if(tilemap.HasTile(element)) 
                {
-                    var positionInt=tilemap.WorldToCell(element_new);
+                    var positionInt=tilemap.WorldToCell(element);
                     var worldPosition=(Vector2)tilemap.CellToWorld(positionInt);
 
                     var gameBuilding=new GameBuilding(100, worldPosition);

@@ -43,9 +43,8 @@ public class GameUIController : MonoBehaviour
     {
         if(ammo>999)
         {
-            var temp=ammo/1000;
-            var str =temp.ToString();
-            str=str.Substring(0,Mathf.Min(str.Length,2)-0);
+            var str=(ammo/1000).ToString();
+            str=str.Substring(0,Mathf.Min(str.Length,2));
             str+="K";
             ammoTextUI.text=str;
         }
